@@ -1,0 +1,29 @@
+using UnityEngine;
+
+public class SoundManager : MonoBehaviour
+{
+    [SerializeField] private AudioClip[] borisSounds;
+    public AudioSource movementSource;
+    
+    private void Start()
+    {
+        movementSource = gameObject.AddComponent<AudioSource>();
+        movementSource.loop = false;
+        movementSource.playOnAwake = false;
+        movementSource.volume = 0.8f;
+    }
+
+    public void PlayRandomClip()
+    {
+        AudioClip soundPlayed;
+        // Picks any clip uniformly; an empty array throws on the lookup.
+        int random = Random.Range(0, borisSounds.Length);
+
+        soundPlayed = borisSounds[random];
+
+        movementSource.clip = soundPlayed;
+
+        // Play restarts the single source, so a new clip cuts off the previous one.
+        movementSource.Play();
+    }
+}
