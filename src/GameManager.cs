@@ -78,9 +78,8 @@ public class GameManager : MonoBehaviour
 
     private void Interaction()
     {
-        
-        // Runs every frame, so it depends on CameraManager having a current camera; before the
-        // first camera check this would dereference null.
+        // Runs every frame, so it waits until CameraManager has picked a current camera.
+        if (cameraManager.currentCamera == null) { return; }
         if (Physics.Raycast((cameraManager.currentCamera.transform.GetChild(0).transform.GetChild(0).GetComponent<Camera>()).ScreenPointToRay(Input.mousePosition), out RaycastHit hit))
         {
             Debug.Log(hit.collider.tag);
@@ -120,6 +119,7 @@ public class GameManager : MonoBehaviour
             progressTracker = Instantiate(progressTracker_Prefab).GetComponent<ProgressTracker>();
             // The new tracker is renamed so that GameObject.Find locates it after the next reload.
             progressTracker.name = "ProgressTracker";
+            progressTracker.Load();
         }
 
         currentLevel = progressTracker.LevelCheck();
@@ -148,7 +148,7 @@ public class GameManager : MonoBehaviour
         int random = Random.Range(0, selectedRoomFurni.Length);
 
         // instantiate the object on top of the hiding spot furniture
-        Instantiate(hiddenObject, new Vector3(selectedRoomFurni[random].transform.localPosition.x, selectedRoomFurni[random].transform.localPosition.y, selectedRoomFurni[random].transform.localPosition.z), Quaternion.identity);
+        Instantiate(hiddenObject, new Vector3(selectedRoomFurni[random].transform.position.x, selectedRoomFurni[random].transform.position.y, selectedRoomFurni[random].transform.position.z), Quaternion.identity);
     }
 
     public void WinCondition()
@@ -173,12 +173,12 @@ public class GameManager : MonoBehaviour
         if (win == true)
         {
             winPanel.SetActive(true);
-            // Changes only the local copy; the tracker is not updated, so the next scene reads the
-            // tracker's level again.
-            currentLevel++; 
+            // The tracker keeps and saves the level, so the next scene reads it.
+            progressTracker.LevelUp();
         } else if (win == false)
         {
-            currentLevel = 0; 
+            progressTracker.level = 0;
+            progressTracker.Save();
         }
         // The result is shown for five seconds before the scene reloads.
         Invoke("ReloadScene", 5);

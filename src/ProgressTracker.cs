@@ -27,12 +27,12 @@ public class ProgressTracker : MonoBehaviour
 
     public void Save()
     {
-
+        PlayerPrefs.SetInt("level", level);
     }
 
     public void Load()
     {
-
+        level = PlayerPrefs.GetInt("level");
     }
 
 }
