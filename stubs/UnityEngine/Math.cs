@@ -54,7 +54,6 @@ public struct Vector3
 
 public struct Vector2
 {
-    public float x, y;
     public static Vector2 zero => new Vector2();
 }
 
