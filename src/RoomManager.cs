@@ -95,10 +95,10 @@ public class RoomManager : MonoBehaviour
             // added.
             UltimateCheck();
 
-            room.GetComponent<Room>().CheckSpawns();
-
             // Adds all available doors to the spawn options
             spawns.AddRange(room.GetComponent<Room>().availableSpawns);
+
+            room.GetComponent<Room>().CheckSpawns();
 
             //removes this room as an option
             roomList.Remove(room_Prefab);

@@ -79,6 +79,8 @@ public class GameTests
             Assert.Equal(4, rooms.Select(r => r.transform.position.ToString()).Distinct().Count());
             Assert.All(rooms, r => Assert.Contains(rooms, o => Math.Abs(Vector3.Distance(o.transform.position, r.transform.position) - 10) < 0.01f));
             Assert.True(Vector3.Distance(Boris.transform.position, Spot("Kitchen(Clone)")) < 5);
+            // No door spawn left to pick sits on a room, so no room can be stacked on another.
+            Assert.All(UnityEngine.Object.FindObjectOfType<RoomManager>().spawns, s => Assert.True(s.gameObject.activeSelf));
         }
     }
 
@@ -136,7 +138,8 @@ public class GameTests
     [Fact]
     public void TheCursorChangesOverInteractiveObjectsOnly()
     {
-        Play("button Play", "click Lamp");
+        // Frames before the first camera is picked pass without an error.
+        Assert.DoesNotContain("Exception", Play("button Play", "click Lamp"));
         Assert.Equal("hand", Cursor.texture.name);
         Play("click 0 2");
         Assert.Null(Cursor.texture);
