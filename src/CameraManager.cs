@@ -17,7 +17,7 @@ public class CameraManager : MonoBehaviour
     {
         foreach (GameObject room in rooms)
         {
-            GameObject cameraNew = Instantiate(camera_Prefab, room.transform.position, room.transform.rotation) as GameObject;
+            GameObject cameraNew = Instantiate(camera_Prefab, room.transform.position, room.transform.rotation);
             cameras.Add(cameraNew);
         }
         // The nearest-camera check repeats every 0.3 seconds and starts immediately.

@@ -58,7 +58,7 @@ public class RoomManager : MonoBehaviour
         if (spawnedRooms.Count == 0)
         {
             room_Prefab = kitchen;
-            room = Instantiate(room_Prefab) as GameObject;
+            room = Instantiate(room_Prefab);
             spawnedRooms.Add(room);
 
             spawns.AddRange(room.GetComponent<Room>().availableSpawns);
@@ -80,7 +80,7 @@ public class RoomManager : MonoBehaviour
             room_Prefab = roomList[Random.Range(0, roomList.Count)];
 
             //spawns room in selected spawn
-            room = Instantiate(room_Prefab, spawn) as GameObject;
+            room = Instantiate(room_Prefab, spawn);
 
             //removes the parent from the room so we can store it for past rooms we want to check
             room.transform.parent = null;
