@@ -148,7 +148,7 @@ public class GameManager : MonoBehaviour
         int random = Random.Range(0, selectedRoomFurni.Length);
 
         // instantiate the object on top of the hiding spot furniture
-        Instantiate(hiddenObject, new Vector3(selectedRoomFurni[random].transform.position.x, selectedRoomFurni[random].transform.position.y, selectedRoomFurni[random].transform.position.z), Quaternion.identity);
+        Instantiate(hiddenObject, selectedRoomFurni[random].transform.position, Quaternion.identity);
     }
 
     public void WinCondition()

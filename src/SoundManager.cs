@@ -15,13 +15,10 @@ public class SoundManager : MonoBehaviour
 
     public void PlayRandomClip()
     {
-        AudioClip soundPlayed;
         // Picks any clip uniformly; an empty array throws on the lookup.
         int random = Random.Range(0, borisSounds.Length);
 
-        soundPlayed = borisSounds[random];
-
-        movementSource.clip = soundPlayed;
+        movementSource.clip = borisSounds[random];
 
         // Play restarts the single source, so a new clip cuts off the previous one.
         movementSource.Play();
