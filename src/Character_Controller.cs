@@ -32,11 +32,11 @@ public class Character_Controller : MonoBehaviour
         Setup();
         // Both calls start separate coroutines that look up the item after one second, and the
         // later one simply overwrites the same field.
-        StartCoroutine("Test");
+        StartCoroutine("FindItem");
 
         
 
-        StartCoroutine("Test");
+        StartCoroutine("FindItem");
     }
 
     private void Setup()
@@ -189,7 +189,7 @@ public class Character_Controller : MonoBehaviour
         canPlaySound = true;
     }
 
-    private IEnumerator Test()
+    private IEnumerator FindItem()
     {
         // The one-second wait lets GameManager, which hides the item after one second, spawn it
         // first.

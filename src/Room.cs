@@ -59,20 +59,20 @@ public class Room : MonoBehaviour
         }
 
         float distance = 0;
-        Transform closest = null;
+        Transform farthest = null;
         foreach (Transform cameraPos in cameraPositions)
         {
             float dist = Vector3.Distance(cameraPos.position, boris.transform.position);
             // This picks the position farthest from the player, so the camera views from the far
-            // side; with no positions, closest stays null and the next line throws.
+            // side; with no positions, farthest stays null and the next line throws.
             if (dist > distance)
             {
                 distance = dist;
-                closest = cameraPos;
+                farthest = cameraPos;
             }
             
         }
-        camera.transform.position = closest.transform.position;
-        camera.transform.rotation = closest.transform.rotation;
+        camera.transform.position = farthest.transform.position;
+        camera.transform.rotation = farthest.transform.rotation;
     }
 }
